@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.AI;
 using System.Collections;
-using UnitySteer;
 using Greyman;
 
 public class ShipEnemy : MonoBehaviour {
@@ -96,7 +95,7 @@ public class ShipEnemy : MonoBehaviour {
     private RaycastHit Hit;
     private bool OnHit;
     public GameObject GunObject;
-    private FPSPlayer damagePlayerRef;
+    private PlayerController damagePlayerRef;
 
     private float dist;
     private float currentFireTime;
@@ -584,13 +583,13 @@ public class ShipEnemy : MonoBehaviour {
 					if (Hit.collider.gameObject.tag == "Player"){
 						Debug.DrawRay(Muzzle.transform.position, direction * 200, Color.red, 5);
                             
-						// The first ray that reaches the player only caches the FPSPlayer
+						// The first ray that reaches the player only caches the PlayerController
 						// component. Damage is applied from the next hit on.
 						if (damagePlayerRef == null){
-							damagePlayerRef = Hit.transform.GetComponent<FPSPlayer>();
+							damagePlayerRef = Hit.transform.GetComponent<PlayerController>();
 						}
 						else{
-                            damagePlayerRef.ApplyDamage(damageTopPlayer ) ;
+                            damagePlayerRef.PlayerDamage(damageTopPlayer ) ;
 						}
 					}
 					else{

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Fades the Image on this object out, from opaque to transparent over fadeTime, once enabled
+/// (TypeWriterEffect enables it when the intro text is done), then deactivates the object.
+/// </summary>
+public class FadeOutController1 : FadeInController1
+{
+    public FadeOutController1()
+    {
+        fromAlpha = 1;
+        toAlpha = 0;
+    }
+
+    protected override void FadeDone()
+    {
+        gameObject.SetActive(false);
+    }
+}
