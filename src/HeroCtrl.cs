@@ -50,37 +50,39 @@ public class HeroCtrl : MonoBehaviour
 
 	void Update ()
 	{
-		if (doAtk1Down && !wasAtk1Down) {
+		if (Pressed (doAtk1Down, ref wasAtk1Down)) {
 			a.SetTrigger ("Attack1");
 		}
-		if (doAtk2Down && !wasAtk2Down) {
+		if (Pressed (doAtk2Down, ref wasAtk2Down)) {
 			a.SetTrigger ("Attack2");
 		}
-		if (doJumpDown && !wasJumpDown) {
+		if (Pressed (doJumpDown, ref wasJumpDown)) {
 			a.SetTrigger ("Jump");
 		}
-		if (doPullLever && !wasPullLever) {
+		if (Pressed (doPullLever, ref wasPullLever)) {
 			a.SetTrigger ("PullLever");
 		}
-		if (doCombat && !wasCombat) {
+		if (Pressed (doCombat, ref wasCombat)) {
 			baseState = baseState == BaseState.Combat ? BaseState.WeaponLess : BaseState.Combat;
 			a.SetBool ("Combat", baseState == BaseState.Combat);
 		}
-		if (doNextWeapon && !wasNextWeapon) {
+		if (Pressed (doNextWeapon, ref wasNextWeapon)) {
 			NextWeapon ();
 		}
-		if (doSneak && !wasSneak) {
+		if (Pressed (doSneak, ref wasSneak)) {
 			a.SetBool ("Sneaking", !a.GetBool ("Sneaking"));
 		}
-		wasAtk1Down = doAtk1Down;
-		wasAtk2Down = doAtk2Down;
-		wasJumpDown = doJumpDown;
-		wasPullLever = doPullLever;
-		wasCombat = doCombat;
-		wasNextWeapon = doNextWeapon;
-		wasSneak = doSneak;
-
 		Move ();
+	}
+
+	/// <summary>
+	/// True in the frame a flag turns on; it remembers the flag for the next frame.
+	/// </summary>
+	static bool Pressed (bool isDown, ref bool wasDown)
+	{
+		bool pressed = isDown && !wasDown;
+		wasDown = isDown;
+		return pressed;
 	}
 
 	/// <summary>

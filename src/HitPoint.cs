@@ -12,12 +12,6 @@ public class HitPoint : MonoBehaviour
     private ShipEnemy enemy;
     private Transform player;
 
-    // ShipEnemy's Awake may call doDetect before this Awake runs; that only stores the settings.
-    void Awake()
-    {
-        enemy = GetComponentInParent<ShipEnemy>();
-    }
-
     public void doDetect(float range, bool canDetectPlayer, bool canAlertOther)
     {
         this.range = range;

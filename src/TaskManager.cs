@@ -77,8 +77,6 @@ public class TaskManager : MonoBehaviour
 
 	void ShowTask (int index)
 	{
-		if (!level)
-			return;
 		if (index < level.taskObjects.Length) {
 			level.EnableTaskObjects (index);
 		}
