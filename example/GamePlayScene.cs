@@ -192,11 +192,17 @@ public class GamePlayScene
         Animator anim = hero.a;
         if (anim.GetBool("Attack1") || anim.GetBool("Attack2"))
         {
+            bool left = anim.GetBool("secondPunch");
             anim.ResetTrigger("Attack1");
             anim.ResetTrigger("Attack2");
             anim.ResetTrigger("secondPunch");
             HeroCtrl.WeaponState weapon = hero.baseState == HeroCtrl.BaseState.WeaponLess ? HeroCtrl.WeaponState.None : hero.weaponState;
-            if (weapon == HeroCtrl.WeaponState.None)
+            if (weapon == HeroCtrl.WeaponState.None && left)
+            {
+                At(0.1f, events.EnableLeftArmCollider);
+                At(0.3f, events.DisableLeftArmCollider);
+            }
+            else if (weapon == HeroCtrl.WeaponState.None)
             {
                 At(0.1f, events.EnableRightArmCollider);
                 At(0.3f, events.DisableRightArmCollider);
@@ -234,11 +240,14 @@ public class GamePlayScene
         s.Append(" | task: ").Append(hud.taskText.text);
         s.Append(" | health ").Append(Math.Round(hud.playerHealthBar.fillAmount * 100)).Append('%');
         s.Append(" | weapon ").Append(hero.weaponState).Append(hero.baseState == HeroCtrl.BaseState.Combat ? " (combat)" : "");
+        Vector3 at = player.transform.position, view = cameraTransform.localEulerAngles;
+        s.Append(" | at ").Append(F(at.x)).Append(", ").Append(F(at.z)).Append(" heading ").Append(F(player.transform.rotation.eulerAngles.y));
+        s.Append(" | view ").Append(F(view.x)).Append(", ").Append(F(view.y));
         if (enemy && enemy.gameObject.activeInHierarchy)
-            s.Append(" | enemy ").Append(Vector3.Distance(enemy.transform.position, player.transform.position).ToString("0.0", CultureInfo.InvariantCulture)).Append(" m").Append(enemy.Alerted ? ", alerted" : "");
+            s.Append(" | enemy ").Append(F(Vector3.Distance(enemy.transform.position, at))).Append(" m").Append(enemy.Alerted ? ", alerted" : "");
         List<string> shown = new List<string>();
         if (hud.introPanel.activeSelf)
-            shown.Add("intro \"" + storyText.text + "\"");
+            shown.Add(storyText.gameObject.activeInHierarchy ? "intro \"" + storyText.text + "\"" : "intro");
         if (hud.joyStick.activeSelf)
             shown.Add("joystick");
         if (hud.fillerImage.transform.parent.gameObject.activeSelf)
@@ -265,6 +274,11 @@ public class GamePlayScene
         s.Append(" | buttons: ").Append(string.Join(", ", pressable));
         s.Append(" | Dollars ").Append(PlayerPrefs.GetInt("Dollars", 0)).Append(", LevelsCleared ").Append(PlayerPrefs.GetInt("LevelsCleared", 0));
         return s.ToString();
+    }
+
+    static string F(float value)
+    {
+        return value.ToString("0.0", CultureInfo.InvariantCulture);
     }
 
     // Building the scene: everything goes under an inactive root, is wired, then activated, as a

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.AI;
 
 /// <summary>
-/// A civilian walking between PointsManager's points; PointsManager pauses it for chats and shop
-/// talks.
+/// A civilian's animations (idle, chat, shop talk, hit) and chat state; it does not move by
+/// itself. PointsManager pauses its NavMeshAgent and starts and ends its chats and shop talks.
 /// </summary>
 public class CivilianBehaviour : MonoBehaviour
 {

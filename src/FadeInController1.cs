@@ -22,7 +22,11 @@ public class FadeInController1 : MonoBehaviour
     private void Update()
     {
         elapsed += Time.deltaTime;
-        float t = fadeTime > 0 ? Mathf.Clamp01(elapsed / fadeTime) : 1;
+        float t = 1;
+        if (fadeTime > 0)
+        {
+            t = Mathf.Clamp01(elapsed / fadeTime);
+        }
         SetAlpha(fromAlpha + (toAlpha - fromAlpha) * t);
         if (t >= 1)
         {

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class FadeOutController1 : FadeInController1
 {
-    public FadeOutController1()
+    private void Awake()
     {
         fromAlpha = 1;
         toAlpha = 0;

@@ -10,7 +10,8 @@ public class HeroCtrl : MonoBehaviour
 	public Animator a;
 	public float moveSpeed;
 	public float walkSpeed = 4;
-	// Degrees per second, used as the turn rate toward the move direction.
+	// Each moving frame turns the player by turnSpeed * deltaTime / 180 of the turn left toward
+	// the move direction.
 	public float turnSpeed = 360;
 
 	public enum BaseState
@@ -63,7 +64,11 @@ public class HeroCtrl : MonoBehaviour
 			a.SetTrigger ("PullLever");
 		}
 		if (Pressed (doCombat, ref wasCombat)) {
-			baseState = baseState == BaseState.Combat ? BaseState.WeaponLess : BaseState.Combat;
+			if (baseState == BaseState.Combat) {
+				baseState = BaseState.WeaponLess;
+			} else {
+				baseState = BaseState.Combat;
+			}
 			a.SetBool ("Combat", baseState == BaseState.Combat);
 		}
 		if (Pressed (doNextWeapon, ref wasNextWeapon)) {
@@ -138,7 +143,11 @@ public class HeroCtrl : MonoBehaviour
 	public void SetPlayerWeapon (int index)
 	{
 		weaponState = (WeaponState)index;
-		baseState = index == 0 ? BaseState.WeaponLess : BaseState.Combat;
+		if (index == 0) {
+			baseState = BaseState.WeaponLess;
+		} else {
+			baseState = BaseState.Combat;
+		}
 		a.SetBool ("Combat", baseState == BaseState.Combat);
 		a.SetFloat ("WeaponState", index);
 		DisableAll ();
@@ -149,7 +158,7 @@ public class HeroCtrl : MonoBehaviour
 
 	public void PickUpObject (WeaponState weapon)
 	{
-		SetPlayerWeapon ((int)weapon);
+		GameSceneController.instance.playerController.SetPlayerWeapon ((int)weapon);
 	}
 
 	public void DisableAll ()

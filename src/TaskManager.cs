@@ -55,7 +55,6 @@ public class TaskManager : MonoBehaviour
 			return;
 		if ((int)task != (int)level.levelTasks [currentTask])
 			return;
-		PlayAchievementSound ();
 		currentTask++;
 		if (currentTask >= level.totalTasks) {
 			if (GameSceneController.instance) {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public enum RewardType { DoubleReward }
 
-public enum RewardVideoResults { Finished, Skipped, Failed }
+public enum RewardVideoResults { Finished }
 
 public class AdsManager : MonoBehaviour
 {

@@ -66,7 +66,6 @@ public class GameController : MonoBehaviour
 public class LevelController : MonoBehaviour
 {
     public static LevelController instance;
-    public int enemiesKilled;
 
     void Awake()
     {
@@ -75,7 +74,6 @@ public class LevelController : MonoBehaviour
 
     public void EnemyKilled(Transform enemy, string bodyPartTag, int weapon, bool isExplosion)
     {
-        enemiesKilled++;
     }
 }
 

@@ -29,6 +29,14 @@ public class CombatTests
         Play.Do("combat", "weapon 0", "move 0 1", "wait 0.1", "move 0 0", "action");
         Assert.Equal(75f, scene.enemy.GetComponent<HealthManager>().health);
         Assert.Equal("kick", scene.player.audioSource.lastClipPlayed.name);
+        // A press that sets "secondPunch" strikes with the left arm.
+        scene.hero.a.SetTrigger("secondPunch");
+        scene.hud.ActionClick(true);
+        Play.Do("wait 0.2");
+        Assert.True(scene.events.leftArmCollider.enabled && !scene.events.rightArmCollider.enabled);
+        scene.hud.ActionClick(false);
+        Play.Do("wait 0.3");
+        Assert.Equal(50f, scene.enemy.GetComponent<HealthManager>().health);
         Play.Do("takedown", "wait 0.25");
         Assert.True(scene.events.knife.activeSelf && scene.events.knifeCollider.enabled);
         Assert.True(scene.enemy.Dead);

@@ -69,6 +69,7 @@ public class PlayerTests
         Assert.True(scene.controller.weaponDetails.GetWeaponStatus(1));
         Assert.Equal("GoToBagger", scene.hud.taskText.text);
         Assert.Equal("achievement", scene.controller.taskManager.audioSource.lastClipPlayed.name);
+        Assert.Equal(1, scene.controller.taskManager.audioSource.timesPlayed);
         Play.Do("wait 0.25");
         Assert.True(scene.swordPickup.gameObject.activeSelf);
         Assert.True(scene.hero.a.GetBool("PullLever"));
@@ -77,5 +78,11 @@ public class PlayerTests
         Assert.False(scene.swordPickup.gameObject.activeSelf || scene.hud.pickUpBtn.activeSelf);
         Assert.Equal(HeroCtrl.WeaponState.Sword, scene.hero.weaponState);
         Assert.True(scene.hero.weaponObjects[1].activeSelf);
+        // A picked-up ranged weapon shows the crosshair, as choosing it in the store does.
+        scene.swordPickup.weaponName = "Bow";
+        scene.swordPickup.gameObject.SetActive(true);
+        Play.Do("wait 0.1", "pick", "wait 2");
+        Assert.Equal(HeroCtrl.WeaponState.Bow, scene.hero.weaponState);
+        Assert.True(scene.player.crosshairObj.activeSelf);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Greyman's Off Screen Indicator package: it only keeps the list of tracked targets
-// and their indicator ids; drawing the arrows is the renderer's part and is not done here.
+// Stand-in for Greyman's Off Screen Indicator package: it only keeps the list of tracked targets;
+// drawing the arrows is the renderer's part and is not done here.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ namespace Greyman
     {
         public static OffScreenIndicator instance;
         public List<Transform> targets = new List<Transform>();
-        public List<int> ids = new List<int>();
 
         void Awake()
         {
@@ -23,18 +22,11 @@ namespace Greyman
                 return;
             }
             targets.Add(target);
-            ids.Add(indicatorID);
         }
 
         public void RemoveIndicator(Transform target)
         {
-            int index = targets.IndexOf(target);
-            if (index < 0)
-            {
-                return;
-            }
-            targets.RemoveAt(index);
-            ids.RemoveAt(index);
+            targets.Remove(target);
         }
     }
 }

@@ -41,12 +41,13 @@ namespace UnityEngine
         public float pitch = 1;
         public float minDistance = 1;
         public float maxDistance = 500;
-        // Stand-in only: the last clip this source played.
+        // Stand-in only: the last clip this source played, and how many clips it played.
         public AudioClip lastClipPlayed;
+        public int timesPlayed;
 
-        public void PlayOneShot(AudioClip clip) { lastClipPlayed = clip; }
+        public void PlayOneShot(AudioClip clip) { lastClipPlayed = clip; timesPlayed++; }
 
-        public void Play() { lastClipPlayed = clip; }
+        public void Play() { lastClipPlayed = clip; timesPlayed++; }
         public void Stop() { }
     }
 

@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's player loop and services (UnityEngine), which no registry serves.
-// EngineHost is stand-in-only: the host calls Frame(seconds) to run one frame and ClearScene() to
-// empty the scene. Time, Input, Screen, PlayerPrefs, Application, AudioListener, Debug and
-// SceneManager keep only what the scripts call; Input.PressKey/ReleaseKey/SetTouches and
-// Screen.width/height are the host's way to feed them.
+// EngineHost is stand-in-only: the host calls Frame(seconds) to run one frame, and SceneManager
+// calls ClearScene() to empty the scene. Time, Input, Screen, PlayerPrefs, Application,
+// AudioListener, Debug and SceneManager keep only what the scripts call; Input.PressKey/
+// ReleaseKey/SetTouches are the host's way to feed them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,7 +57,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        public static void ClearScene()
+        internal static void ClearScene()
         {
             foreach (GameObject go in objects.ToArray())
                 if (go.transform.parent == null)
@@ -192,14 +192,14 @@ namespace UnityEngine
                 Deactivate(child.gameObject);
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            Coroutine co = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(co);
             Step(co);
             return co;
@@ -233,10 +233,10 @@ namespace UnityEngine
                 co.waitFor = (Coroutine)co.routine.Current;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == owner && (routine != null ? co.routine == routine : co.methodName == methodName))
+                if (co.owner == owner && co.routine == routine)
                     co.done = true;
         }
 
@@ -363,12 +363,11 @@ namespace UnityEngine
         public static float timeScale = 1;
     }
 
-    public enum KeyCode { None, F }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { F }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -451,7 +450,7 @@ namespace UnityEngine.SceneManagement
         public string name;
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

@@ -28,8 +28,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
         public override bool Equals(object other) { return other is Object && this == (Object)other; }
-        public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
         internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0); }
@@ -215,35 +213,31 @@ namespace UnityEngine
     {
         public static void print(object message) { Debug.Log(message); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
             MethodInfo m = EngineHost.FindMethod(GetType(), methodName);
             object[] args = m.GetParameters().Length == 0 ? null : new object[] { value };
-            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
+            return EngineHost.StartCoroutine(this, (IEnumerator)m.Invoke(this, args));
         }
 
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine, null); }
-        public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, null, methodName); }
+        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, routine); }
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, method = methodName, at = Time.time + time }); }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal float resumeAt;
         internal int resumeFrame;
         internal Coroutine waitFor;
         internal bool done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
