@@ -378,7 +378,7 @@ public class GamePlayScene
         player.originalHeightValue = 2;
         player.sneekYValue = 0.6f;
         player.sneekHeightValue = 1.2f;
-        // Layer 8; PlayerController passes the mask's value as the pick-up ray's length.
+        // Layer 8: the pick-up ray hits only the pickups.
         player.weaponToPickLayer = 1 << 8;
         player.rayCastObj = Make("PickUpRay", p.transform, new Vector3(0, 1, 0.6f));
 

@@ -57,10 +57,12 @@ public class LevelCompleteHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Doubles the shown total and disables the button, so one video doubles it once.
+	/// Doubles the shown total, adds the extra to the saved Dollars and disables the button, so
+	/// one video doubles it once.
 	/// </summary>
 	public void doubleReward()
 	{
+		PlayerPrefs.SetInt ("Dollars", PlayerPrefs.GetInt ("Dollars", 0) + totalRewardEarned);
 		totalRewardEarned *= 2;
 		totalRewardText.text = totalRewardEarned.ToString ();
 		doubleRewardBtn.interactable = false;
@@ -119,13 +121,13 @@ public class LevelCompleteHandler : MonoBehaviour
 		LeanTween.scale(enemiesKilledRow, Vector3.one, 0.2f).setEase(LeanTweenType.easeOutBack);
 		yield return new WaitForSeconds(0.2f);
 		counterSound.Play ();
-		counterSound.Stop ();
 		yield return new WaitForSeconds(0.3f);
         LeanTween.scale(headShotsRow, Vector3.one, 0.2f).setEase(LeanTweenType.easeOutBack);
 		yield return new WaitForSeconds(0.2f);
         // For example, 100 cash plus a 25 health bonus gives 125.
         totalRewardVal = rewardingCash+healthBonusReward;
 		totalRewardText.text = totalRewardVal.ToString();
+		counterSound.Stop ();
 		yield return new WaitForSeconds(0.3f);
 		healtBonusRow.transform.localScale = Vector3.zero;
 		healtBonusRow.SetActive (true);

@@ -61,9 +61,8 @@ public class PlayerController : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// The fourth argument is the layer mask cast to int, but this overload takes it as
-		// maxDistance, so the ray length comes from the mask's value and every layer can be hit.
-		if (Physics.Raycast (rayCastObj.transform.position, rayCastObj.transform.forward, out hit, (int)weaponToPickLayer)) {
+		// The ray has no length limit and hits only objects on weaponToPickLayer.
+		if (Physics.Raycast (rayCastObj.transform.position, rayCastObj.transform.forward, out hit, Mathf.Infinity, weaponToPickLayer)) {
 			Debug.DrawRay (rayCastObj.transform.position, rayCastObj.transform.forward, Color.blue);
 			if (hit.collider.tag.Equals ("PickWeapon")) {
 				print ("key found");
@@ -75,6 +74,8 @@ public class PlayerController : MonoBehaviour
 					GameSceneController.instance.EnablePickUpBtn (false, null);
 				}
 			}
+		} else if (GameSceneController.instance) {
+			GameSceneController.instance.EnablePickUpBtn (false, null);
 		}
 		// While this flag stays set the player takes 100 damage every frame, so one frame is
 		// enough to kill from full health.
@@ -223,9 +224,8 @@ public class PlayerController : MonoBehaviour
 		if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out bowHit, (float)damageRange)) {
 			Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 			if (bowHit.collider.gameObject.GetComponent<HitDetector> ()) {
-				// enemy is cached on the first hit and never cleared here, so later distance
-				// checks keep measuring to that first ShipEnemy.
-				if (enemy == null && bowHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
+				// enemy is the last ShipEnemy hit, so the distance checks measure to it.
+				if (bowHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
 					enemy = bowHit.collider.gameObject.GetComponentInParent<ShipEnemy> ().gameObject;
 				}
 				print ("enemy found");
@@ -233,9 +233,8 @@ public class PlayerController : MonoBehaviour
 			if (enemy) {
 				distance = Vector3.Distance (this.gameObject.transform.position, enemy.transform.position);
 			}
-			// distance is a field that keeps its last value, so with no enemy ever found it stays
-			// 0 and this branch is taken.
-			if (distance <= 2) {
+			// With no enemy, or one since destroyed, the raycaster goes back to its saved place.
+			if (enemy && distance <= 2) {
 				crossHairRaycaster.gameObject.transform.position = bowRaycast.transform.position;
 			} else {
 				ResetCrossHairPos ();
@@ -254,7 +253,7 @@ public class PlayerController : MonoBehaviour
 			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out rifleBulletHit, (float)damageRange)) {
 				Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 				if (rifleBulletHit.collider.gameObject.GetComponent<HitDetector> ()) {
-					if (enemy == null && rifleBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
+					if (rifleBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
 						enemy = rifleBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ().gameObject;
 					}
 					print ("enemy found");
@@ -276,7 +275,7 @@ public class PlayerController : MonoBehaviour
 			}
 			// Within 2 units the raycaster is moved to the muzzle, so the next shot casts from
 			// there and not from behind the target.
-			if (distance <= 2) {
+			if (enemy && distance <= 2) {
 				crossHairRaycaster.gameObject.transform.position = rifleBulletSpawnPoint.position;
 			} else {
 				ResetCrossHairPos ();
@@ -288,7 +287,7 @@ public class PlayerController : MonoBehaviour
 			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out pistolBulletHit, (float)damageRange)) {
 				Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 				if (pistolBulletHit.collider.gameObject.GetComponent<HitDetector> ()) {
-					if (enemy == null && pistolBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
+					if (pistolBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
 						enemy = pistolBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ().gameObject;
 					}
 					print ("enemy found");
@@ -309,7 +308,7 @@ public class PlayerController : MonoBehaviour
 			if (enemy) {
 				distance = Vector3.Distance (this.gameObject.transform.position, enemy.transform.position);
 			}
-			if (distance <= 2) {
+			if (enemy && distance <= 2) {
 				crossHairRaycaster.gameObject.transform.position = pistolSpawnPoint.position;
 			} else {
 				ResetCrossHairPos ();
@@ -438,7 +437,7 @@ public class PlayerController : MonoBehaviour
 	public Vector3 GetDestination ()
 	{
 		if (Physics.Raycast (crosshair.transform.position, crosshair.transform.forward, out hit)) {
-			Debug.DrawRay (crosshair.transform.position, hit.point, Color.red);
+			Debug.DrawRay (crosshair.transform.position, hit.point - crosshair.transform.position, Color.red);
 			return hit.point;
 		}
 		// Returns the world origin when the ray hits nothing, so callers can't tell a miss from a

@@ -39,6 +39,7 @@ public class PointsManager : MonoBehaviour
 		public int chatId;
 		public CivilianBehaviour firstPerson;
 		public CivilianBehaviour secondPerson;
+		public IEnumerator endTalk;
 	}
 
 	void OnEnable ()
@@ -175,7 +176,8 @@ public class PointsManager : MonoBehaviour
 			firstPerson.transform.LookAt (secondPerson.transform);
 			secondPerson.transform.LookAt (firstPerson.transform);
 
-			StartCoroutine (EndStandingTalk (firstPerson, secondPerson));
+			IEnumerator endTalk = EndStandingTalk (firstPerson, secondPerson);
+			StartCoroutine (endTalk);
 
 
 			// Draws ids in 0 to 9999 until one isn't in use; with all 10000 in use this loop would
@@ -184,6 +186,7 @@ public class PointsManager : MonoBehaviour
 				chatValue = Random.Range (0, 10000);
 			} while (CheckChatId (chatValue, firstPerson, secondPerson));
 			AddConversation (firstPerson, secondPerson, chatValue);
+			conversationData [conversationData.Count - 1].endTalk = endTalk;
 		}
 	}
 
@@ -259,9 +262,8 @@ public class PointsManager : MonoBehaviour
 			for (int i = 0; i < conversationData.Count; i++) {
 				if (conversationData [i].chatId == firstPerson.chatId) {
 					if (isStopCoroutine) {
-						// This builds a new iterator instead of stopping the running one, so the
-						// EndStandingTalk already running keeps going.
-						StopCoroutine (EndStandingTalk (firstPerson, secondPerson));
+						// Stops this pair's running EndStandingTalk.
+						StopCoroutine (conversationData [i].endTalk);
 						MoveAgain (firstPerson, secondPerson);
 						conversationData.RemoveAt (i);
 						firstPerson.chatId = -1;

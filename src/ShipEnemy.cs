@@ -142,7 +142,9 @@ public class ShipEnemy : MonoBehaviour {
 	void Start () {
         Agent = GetComponent<NavMeshAgent>();
         Anim = GetComponent<Animator>();
-        Agent.destination = CurrentWaypoints[currentIndex];
+        if (CurrentWaypoints.Length > 0){
+            Agent.destination = CurrentWaypoints[currentIndex];
+        }
 		AudioManager = GetComponent<AudioSource> ();
 
 		if (OffScreenIndicator.instance) {
@@ -152,14 +154,15 @@ public class ShipEnemy : MonoBehaviour {
 	}
 
     /// <summary>
-    /// In random mode this rerolls once per frame until the pick differs from currentIndex.
+    /// In random mode this rerolls once per frame until the pick differs from currentIndex, unless
+    /// there is only one waypoint.
     /// Sequential mode wraps back to 0 after the last waypoint.
     /// </summary>
     IEnumerator getNextPoint(){
 
         if (randomizePoints){
             int temp = Random.Range(0, CurrentWaypoints.Length);
-            while (temp == currentIndex){
+            while (temp == currentIndex && CurrentWaypoints.Length > 1){
                 yield return null;
                 temp = Random.Range(0, CurrentWaypoints.Length);
             }
@@ -614,10 +617,6 @@ public class ShipEnemy : MonoBehaviour {
 
 		if (BasicBehavior == Movement.WALKER) {
 
-			// Wait time accumulates only while heading to the waypoint this script chose.
-			if (Agent.destination == CurrentWaypoints [nextPoint]) {
-				moveTime += Time.smoothDeltaTime;
-			}
 			if (Alerted) {
 
 				if (PlayerTaregt == null) {
@@ -804,7 +803,7 @@ public class ShipEnemy : MonoBehaviour {
                
 
         if (DeadSound){
-            AudioManager.PlayOneShot(DeadSound);
+            PlayAudioAtPos.PlayClipAt(DeadSound, transform.position, 1, 1, 1, 1, 500);
         }
 						
         if (deadReplacement){
@@ -925,8 +924,10 @@ public class ShipEnemy : MonoBehaviour {
             }
             // Ragdoll colliders ignore the player capsule, so the body can't push or block the
             // player.
-            foreach (Collider childCol in childCols){
-                Physics.IgnoreCollision(childCol, FPSWalker.capsule, true);
+            if (FPSWalker){
+                foreach (Collider childCol in childCols){
+                    Physics.IgnoreCollision(childCol, FPSWalker.capsule, true);
+                }
             }
 
 

@@ -60,5 +60,8 @@ public class CivilianTests
         Assert.Equal((-1, -1), (first.chatId, second.chatId));
         Assert.True(first.ChatAvailability && second.ChatAvailability);
         Assert.Empty(points.conversationData);
+        // The freed chat's coroutine is stopped, so it doesn't turn the idle chat back on.
+        Play.Do("wait 1");
+        Assert.False(second.GetComponent<Animator>().GetBool("IdleChat"));
     }
 }

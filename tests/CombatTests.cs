@@ -7,6 +7,8 @@ public class CombatTests
     public void SwordStrikeAndFKeyEachTakeHalfTheEnemysHealth()
     {
         GamePlayScene scene = Play.Level(1);
+        // An enemy may have no audio source of its own.
+        Object.Destroy(scene.enemy.GetComponent<AudioSource>());
         Play.Do(Play.ToEnemy);
         HealthManager health = scene.enemy.GetComponent<HealthManager>();
         Play.Do("action");
@@ -17,6 +19,7 @@ public class CombatTests
         Play.Do("f");
         Assert.True(scene.enemy.Dead);
         Assert.Equal(DamageManager.DamageType.sword, scene.enemy.killedWithWeapon);
+        Assert.Equal(1, Play.Count("EnemyRagdoll"));
     }
 
     [Fact]
@@ -75,6 +78,8 @@ public class CombatTests
     {
         GamePlayScene scene = Play.Level(1);
         Play.Do("start", "combat", "weapon 4", "action");
+        // With no enemy hit yet, the crosshair's ray stays in its place.
+        Assert.Equal(new Vector3(0, -0.6f, 4.6f), scene.player.crossHairRaycaster.transform.localPosition);
         Assert.Equal(1, Play.Count("Impact"));
         Assert.Equal(0, Play.Count("Blood"));
         Assert.True(scene.player.pistolMuzzleEffect.activeSelf);
@@ -91,9 +96,13 @@ public class CombatTests
     {
         GamePlayScene scene = Play.Level(1);
         Play.Do(Play.PastBagger);
-        ShipEnemy enemy = scene.enemy, other = Object.Instantiate(enemy, new Vector3(0, 0, 25), Quaternion.identity);
+        ShipEnemy enemy = scene.enemy;
+        // The other enemy only follows: it has no waypoints.
+        enemy.Waypoints = new Transform[0];
+        ShipEnemy other = Object.Instantiate(enemy, new Vector3(0, 0, 25), Quaternion.identity);
         other.BasicBehavior = ShipEnemy.Movement.IDLE;
         Play.Do("wait 3");
+        Assert.Contains(scene.indicators.targets, t => t == other.transform);
         Assert.InRange(enemy.transform.position.z, 18.5f, 22.01f);
         Assert.False(enemy.Alerted || other.Alerted);
         Play.Do("move 0 1");

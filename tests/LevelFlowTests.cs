@@ -89,7 +89,7 @@ public class LevelFlowTests
     }
 
     [Fact]
-    public void FinishedVideoDoublesTheShownTotalOnce()
+    public void FinishedVideoDoublesTheShownAndSavedTotalOnce()
     {
         GamePlayScene scene = Play.Level(2);
         Play.Do(Play.Win2);
@@ -99,6 +99,7 @@ public class LevelFlowTests
         Assert.False(scene.levelComplete.doubleRewardBtn.interactable);
         Play.Do("double");
         Assert.Equal("600", scene.levelComplete.totalRewardText.text);
+        Assert.Equal(600, PlayerPrefs.GetInt("Dollars"));
     }
 
     [Fact]
@@ -138,11 +139,11 @@ public class LevelFlowTests
     {
         GamePlayScene scene = Play.Level(1);
         var targets = scene.indicators.targets;
-        Assert.Equal(new[] { scene.swordPickup.transform }, targets);
+        Assert.Same(scene.swordPickup.transform, Assert.Single(targets));
         Play.Do("start", "pick", "wait 1");
-        Assert.Equal(new[] { scene.baggers[0].transform }, targets);
+        Assert.Same(scene.baggers[0].transform, Assert.Single(targets));
         Play.Do("move 0 1", "wait 6.8", "move 0 0");
-        Assert.Equal(new[] { scene.enemy.transform }, targets);
+        Assert.Same(scene.enemy.transform, Assert.Single(targets));
         Play.Do("action", "action");
         Assert.Empty(targets);
     }

@@ -64,6 +64,9 @@ public class PlayerTests
     public void PickingTheSwordStoresAndEquipsItThenHidesThePickup()
     {
         GamePlayScene scene = Play.Level(1);
+        // The pick-up ray sees only pickups, so a civilian in between hides nothing.
+        scene.civilians[0].transform.position = new Vector3(0, 0, 2);
+        Play.Do("wait 0.05");
         Assert.True(scene.hud.pickUpBtn.activeSelf);
         Play.Do("start", "pick");
         Assert.True(scene.controller.weaponDetails.GetWeaponStatus(1));
@@ -84,5 +87,11 @@ public class PlayerTests
         Play.Do("wait 0.1", "pick", "wait 2");
         Assert.Equal(HeroCtrl.WeaponState.Bow, scene.hero.weaponState);
         Assert.True(scene.player.crosshairObj.activeSelf);
+        // Turning away from a pickup hides the button.
+        scene.swordPickup.gameObject.SetActive(true);
+        Play.Do("wait 0.05");
+        Assert.True(scene.hud.pickUpBtn.activeSelf);
+        Play.Do("move 1 0", "wait 0.5", "move 0 0");
+        Assert.False(scene.hud.pickUpBtn.activeSelf);
     }
 }

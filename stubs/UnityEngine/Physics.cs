@@ -72,6 +72,11 @@ namespace UnityEngine
             return SphereCast(origin, 0, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
         }
 
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            return SphereCast(origin, 0, direction, out hitInfo, maxDistance, layerMask);
+        }
+
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = new RaycastHit();
