@@ -221,7 +221,7 @@ public class PlayerController : MonoBehaviour
 
 	public void InstantiateBow ()
 	{
-		if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out bowHit, (float)damageRange)) {
+		if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out bowHit, damageRange)) {
 			Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 			if (bowHit.collider.gameObject.GetComponent<HitDetector> ()) {
 				// enemy is the last ShipEnemy hit, so the distance checks measure to it.
@@ -250,7 +250,7 @@ public class PlayerController : MonoBehaviour
 	public void InstantiateRifleBullet (int gunId)
 	{
 		if (gunId == 1) {
-			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out rifleBulletHit, (float)damageRange)) {
+			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out rifleBulletHit, damageRange)) {
 				Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 				if (rifleBulletHit.collider.gameObject.GetComponent<HitDetector> ()) {
 					if (rifleBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
@@ -260,14 +260,12 @@ public class PlayerController : MonoBehaviour
 					Debug.Log (rifleBulletHit.collider.gameObject.name);	
 					rifleBulletHit.collider.gameObject.GetComponent<HitDetector> ().ApplyDamage (rifleDamageImpact, DamageManager.DamageType.bulletRifle);
 					if (bloodEffect) {
-						GameObject Blood;
-						Blood = (GameObject)Instantiate (bloodEffect, rifleBulletHit.point, Quaternion.LookRotation (rifleBulletHit.normal));
-						Destroy (Blood, 1f);
+						GameObject blood = Instantiate (bloodEffect, rifleBulletHit.point, Quaternion.LookRotation (rifleBulletHit.normal));
+						Destroy (blood, 1f);
 					}
 				} else { 
-					GameObject Impactt;
-					Impactt = (GameObject)Instantiate (impactEffect, rifleBulletHit.point, Quaternion.LookRotation (rifleBulletHit.normal));
-					Destroy (Impactt, 1f);
+					GameObject impact = Instantiate (impactEffect, rifleBulletHit.point, Quaternion.LookRotation (rifleBulletHit.normal));
+					Destroy (impact, 1f);
 				}
 			}
 			if (enemy) {
@@ -284,7 +282,7 @@ public class PlayerController : MonoBehaviour
 			PlayRifleShootSound ();
 			Invoke ("OffMuzzleEffect", 1f);
 		} else if (gunId == 2) {
-			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out pistolBulletHit, (float)damageRange)) {
+			if (Physics.Raycast (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward, out pistolBulletHit, damageRange)) {
 				Debug.DrawRay (crossHairRaycaster.transform.position, crossHairRaycaster.transform.forward * damageRange, Color.green);
 				if (pistolBulletHit.collider.gameObject.GetComponent<HitDetector> ()) {
 					if (pistolBulletHit.collider.gameObject.GetComponentInParent<ShipEnemy> ()) {
@@ -295,14 +293,12 @@ public class PlayerController : MonoBehaviour
 
 					pistolBulletHit.collider.gameObject.GetComponent<HitDetector> ().ApplyDamage (pistolDamageImpact, DamageManager.DamageType.bulletPistol);
 					if (bloodEffect) {
-						GameObject Blood;
-						Blood = (GameObject)Instantiate (bloodEffect, pistolBulletHit.point, Quaternion.LookRotation (pistolBulletHit.normal));
-						Destroy (Blood, 1f);
+						GameObject blood = Instantiate (bloodEffect, pistolBulletHit.point, Quaternion.LookRotation (pistolBulletHit.normal));
+						Destroy (blood, 1f);
 					}
 				} else { 
-					GameObject Impactt;
-					Impactt = (GameObject)Instantiate (impactEffect, pistolBulletHit.point, Quaternion.LookRotation (pistolBulletHit.normal));
-					Destroy (Impactt, 1f);
+					GameObject impact = Instantiate (impactEffect, pistolBulletHit.point, Quaternion.LookRotation (pistolBulletHit.normal));
+					Destroy (impact, 1f);
 				}
 			}
 			if (enemy) {
