@@ -28,7 +28,7 @@ public class CivilianBehaviour : MonoBehaviour
 		agent = GetComponent<NavMeshAgent> ();
 	}
 
-	public void PasueCivilian (bool isPause)
+	public void PauseCivilian (bool isPause)
 	{
 		if (agent) {
 			agent.isStopped = isPause;

@@ -60,9 +60,9 @@ public class GameSceneController : MonoBehaviour
 		// The sword renderer starts off on level 1, and on any level where GetWeaponStatus(1) is
 		// false.
 		if(currentLevel==1)
-			StartCoroutine(playerController.SwordRendrerHandler (false,0));
+			StartCoroutine(playerController.SwordRendererHandler (false,0));
 		if (weaponDetails && !weaponDetails.GetWeaponStatus (1))
-			StartCoroutine(playerController.SwordRendrerHandler (false,0));
+			StartCoroutine(playerController.SwordRendererHandler (false,0));
 	}
 
 	void SetLevelData()

@@ -170,7 +170,7 @@ public class HeroCtrl : MonoBehaviour
 		}
 	}
 
-	public void EnableSowrdHolster (bool isEnable)
+	public void EnableSwordHolster (bool isEnable)
 	{
 		if (holsterSword) {
 			holsterSword.SetActive (isEnable);

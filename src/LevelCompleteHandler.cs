@@ -160,10 +160,10 @@ public class LevelCompleteHandler : MonoBehaviour
 			}
         // "Dollars" accumulates across levels. The stored total is read, increased and written
         // back.
-        int totalTemp = PlayerPrefs.GetInt("Dollars", 0);
-		totalTemp += totalRewardVal; 
+        int dollars = PlayerPrefs.GetInt("Dollars", 0);
+		dollars += totalRewardVal; 
 		totalRewardEarned = totalRewardVal;
-		PlayerPrefs.SetInt("Dollars", totalTemp);
+		PlayerPrefs.SetInt("Dollars", dollars);
 
 		// "LevelsCleared" only grows, so replaying an earlier level leaves it unchanged.
 		if (PlayerPrefs.GetInt ("LevelsCleared", 0) < Globals.currentLevelNumber) 

@@ -82,12 +82,12 @@ public class MouseLooking : MonoBehaviour
             else if (index == i)
             {
                 controllerPositionNext = new Vector2(t.position.x, Screen.height - t.position.y);
-                Vector2 altCont = controllerPositionNext - controllerPositionTemp;
+                Vector2 dragDelta = controllerPositionNext - controllerPositionTemp;
 
                 // Rotation builds on last frame's value. The delta is scaled by deltaTime, so the
                 // turn speed follows how far the finger sits from a trailing reference point.
-                rotationX = rotationXtemp + (altCont.x) * sensitivityX * Time.deltaTime;
-                rotationY = rotationYtemp - dir * (altCont.y) * sensitivityY * Time.deltaTime;
+                rotationX = rotationXtemp + (dragDelta.x) * sensitivityX * Time.deltaTime;
+                rotationY = rotationYtemp - dir * (dragDelta.y) * sensitivityY * Time.deltaTime;
 
                 // The reference point closes 30% of the gap each frame, so a finger held still
                 // stops turning after a few frames.

@@ -29,7 +29,7 @@ public class PlayerController : MonoBehaviour
 	private RaycastHit rifleBulletHit;
 	public GameObject bloodEffect;
 	public GameObject impactEffect;
-	private Vector3 tempVector;
+	private Vector3 crossHairRaycasterLocalPosition;
 	public GameObject enemy;
 	private float distance;
 
@@ -56,7 +56,7 @@ public class PlayerController : MonoBehaviour
 
 	void Start ()
 	{
-		tempVector = crossHairRaycaster.transform.localPosition;
+		crossHairRaycasterLocalPosition = crossHairRaycaster.transform.localPosition;
 	}
 	// Update is called once per frame
 	void Update ()
@@ -138,9 +138,9 @@ public class PlayerController : MonoBehaviour
 		heroController.doSneak = false;
 	}
 
-	public void MovePlayer (float xVAlue, float yValue)
+	public void MovePlayer (float xValue, float yValue)
 	{
-		heroController.MovePlayer (xVAlue, yValue);
+		heroController.MovePlayer (xValue, yValue);
 	}
 
 	public void JumpPlayer ()
@@ -319,7 +319,7 @@ public class PlayerController : MonoBehaviour
 	{
 		// Restores the local offset saved in Start, undoing the muzzle snap used for close-range
 		// shots.
-		crossHairRaycaster.gameObject.transform.localPosition = tempVector;
+		crossHairRaycaster.gameObject.transform.localPosition = crossHairRaycasterLocalPosition;
 		print ("crossHairRaycaster Pos" + crossHairRaycaster.gameObject.transform.localPosition);
 	}
 
@@ -441,9 +441,9 @@ public class PlayerController : MonoBehaviour
 		return Vector3.zero;
 	}
 
-	public IEnumerator SwordRendrerHandler (bool isEnable, float waitTime)
+	public IEnumerator SwordRendererHandler (bool isEnable, float waitTime)
 	{
 		yield return new WaitForSeconds (waitTime);
-		heroController.EnableSowrdHolster (isEnable);
+		heroController.EnableSwordHolster (isEnable);
 	}
 }

@@ -28,7 +28,7 @@ public class PointsManager : MonoBehaviour
 
 	public List<ShopKeeperPoints> shopKeeperPoints;
 
-	int val;
+	int randomIndex;
 	int chatValue;
 
 	public float randomPointSphereDistance = 200f;
@@ -85,32 +85,32 @@ public class PointsManager : MonoBehaviour
 	/// fails, a random point is returned whether taken or not, so two civilians can share it. An
 	/// empty list throws.
 	/// </summary>
-	GameObject GetPointWithType (CivilianBehaviour.Tasks task, GameObject refrencePosition)
+	GameObject GetPointWithType (CivilianBehaviour.Tasks task, GameObject referencePosition)
 	{
 		if (task == CivilianBehaviour.Tasks.SitOnTable) {
 			for (int i = 0; i < sittingPoints.Count; i++) {
-				val = Random.Range (0, sittingPoints.Count);
-				if (sittingPoints [val].isAvailable) {
-					sittingPoints [val].isAvailable = false;
-					return sittingPoints [val].transform.gameObject;
+				randomIndex = Random.Range (0, sittingPoints.Count);
+				if (sittingPoints [randomIndex].isAvailable) {
+					sittingPoints [randomIndex].isAvailable = false;
+					return sittingPoints [randomIndex].transform.gameObject;
 				}
 			}
 			return sittingPoints [Random.Range (0, sittingPoints.Count)].transform.gameObject;
 		} else if (task == CivilianBehaviour.Tasks.GoToShop) {
 			for (int i = 0; i < goToShopPoints.Count; i++) {
-				val = Random.Range (0, goToShopPoints.Count);
-				if (goToShopPoints [val].isAvailable) {
-					goToShopPoints [val].isAvailable = false;
-					return goToShopPoints [val].transform.gameObject;
+				randomIndex = Random.Range (0, goToShopPoints.Count);
+				if (goToShopPoints [randomIndex].isAvailable) {
+					goToShopPoints [randomIndex].isAvailable = false;
+					return goToShopPoints [randomIndex].transform.gameObject;
 				}
 			}
 			return goToShopPoints [Random.Range (0, goToShopPoints.Count)].transform.gameObject;
 		} else if (task == CivilianBehaviour.Tasks.GoToRandomPoint) {
 			for (int i = 0; i < randomPointsInScene.Count; i++) {
-				val = Random.Range (0, randomPointsInScene.Count);
-				if (randomPointsInScene [val].isAvailable) {
-					randomPointsInScene [val].isAvailable = false;
-					return randomPointsInScene [val].transform.gameObject;
+				randomIndex = Random.Range (0, randomPointsInScene.Count);
+				if (randomPointsInScene [randomIndex].isAvailable) {
+					randomPointsInScene [randomIndex].isAvailable = false;
+					return randomPointsInScene [randomIndex].transform.gameObject;
 				}
 			}
 			return randomPointsInScene [Random.Range (0, randomPointsInScene.Count)].transform.gameObject;
@@ -167,8 +167,8 @@ public class PointsManager : MonoBehaviour
 			firstPerson.ChatAvailability = false;
 			secondPerson.ChatAvailability = false;
 
-			firstPerson.PasueCivilian (true);
-			secondPerson.PasueCivilian (true);
+			firstPerson.PauseCivilian (true);
+			secondPerson.PauseCivilian (true);
 
 			firstPerson.IdleAnim ();
 			secondPerson.IdleAnim ();
@@ -210,8 +210,8 @@ public class PointsManager : MonoBehaviour
 	{
 		firstPerson.ChatAvailability = true;
 		secondPerson.ChatAvailability = true;
-		firstPerson.PasueCivilian (false);
-		secondPerson.PasueCivilian (false);
+		firstPerson.PauseCivilian (false);
+		secondPerson.PauseCivilian (false);
 		firstPerson.StartIdleChat (false);
 		secondPerson.StartIdleChat (false);
 	}

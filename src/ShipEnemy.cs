@@ -161,13 +161,13 @@ public class ShipEnemy : MonoBehaviour {
     IEnumerator getNextPoint(){
 
         if (randomizePoints){
-            int temp = Random.Range(0, CurrentWaypoints.Length);
-            while (temp == currentIndex && CurrentWaypoints.Length > 1){
+            int randomIndex = Random.Range(0, CurrentWaypoints.Length);
+            while (randomIndex == currentIndex && CurrentWaypoints.Length > 1){
                 yield return null;
-                temp = Random.Range(0, CurrentWaypoints.Length);
+                randomIndex = Random.Range(0, CurrentWaypoints.Length);
             }
 
-            nextPoint = temp;
+            nextPoint = randomIndex;
 
         }
         else{
