@@ -66,7 +66,7 @@ public class BaggerBehaviour : MonoBehaviour
    
     void OnTriggerEnter(Collider hit)
     {
-        if (hit.GetComponent<Collider>().tag.Equals("Player"))
+        if (hit.tag.Equals("Player"))
         {
             if (isTakenReward)
             {
@@ -91,7 +91,7 @@ public class BaggerBehaviour : MonoBehaviour
    
     void OnTriggerExit(Collider hit)
     {
-        if (hit.GetComponent<Collider>().tag.Equals("Player"))
+        if (hit.tag.Equals("Player"))
         {
             if (isTakenReward)
             {

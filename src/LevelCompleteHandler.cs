@@ -94,7 +94,6 @@ public class LevelCompleteHandler : MonoBehaviour
         print("This Is Us");
 		int totalRewardVal=0;
 
-		float tempVal = 0;
 		yield return new WaitForSeconds(0.5f);
 		rewardingCashText.text = rewardingCash.ToString ();
 

@@ -835,8 +835,6 @@ public class ShipEnemy : MonoBehaviour {
             // animated body was.
             CopyTransformsRecurse (transform, dead);
 
-            Collider[] childCols = dead.GetComponentsInChildren<Collider>();
-
             if (FPSWalker){
                 attackerPos2 = FPSWalker.transform.position;
             }
