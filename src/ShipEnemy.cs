@@ -30,7 +30,7 @@ public class ShipEnemy : MonoBehaviour {
 
     public bool randomizePoints;
     public int currentIndex;
-    [HeaderAttribute("\t Walker && Runner")]
+    [Header("\t Walker && Runner")]
     public float walkSpeed = 2;
     public float runSpeed = 2;
     public float StayTime = 3;
@@ -63,7 +63,7 @@ public class ShipEnemy : MonoBehaviour {
     [Tooltip("Determine if this object or parent should be removed on death. This is to allow for different hit detection collider types as children of NPC parent.")]
     public bool notParent;
 
-    [HeaderAttribute("Texture")]
+    [Header("Texture")]
     public SkinnedMeshRenderer[] bodyMeshes;
     public Texture[] Textures;
     public int selectedTexture;
@@ -77,7 +77,7 @@ public class ShipEnemy : MonoBehaviour {
 
     private bool isChangingPos;
     public GameObject testObj;
-    [HeaderAttribute("Change Position while Fire")]
+    [Header("Change Position while Fire")]
     public float timeToChangePosition = 5;
     public float sphereRadius=5;
     private Vector3 changedPos;
